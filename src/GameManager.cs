@@ -230,8 +230,10 @@ public class GameManager : MonoBehaviour
 		else
 		{
 			slight.SetActive(false);
-			// Resetting the slider makes the scope open fully zoomed out next time.
+			// With the scope closed the view is fully zoomed out, and the slider is reset so the
+			// scope opens that way next time.
 			slider.value = 1f;
+			Camera.main.fieldOfView = 60f;
 		}
 		
 		RaycastHit hit;
@@ -394,9 +396,11 @@ public class GameManager : MonoBehaviour
 		{
 			timelabel.gradientTop = new Color(1f, 0f, 0f);
 		}
+		// Running out of time ends the battle, which the isEnd branch above then fails.
 		if(secTime <= 0f)
 		{
 			secTime = 0f;
+			GlobalInfo.isEnd = true;
 		}
 		// Mathf.FloorToInt drops fractions, e.g. 125.7 seconds shows as "02:05".
 		int allTime = Mathf.FloorToInt(secTime); 
@@ -434,9 +438,9 @@ public class GameManager : MonoBehaviour
 	
 	public void Replay()
 	{
-        // Winning already raised levelnumber, so replay steps back, except at 5, which winning
-        // never passes.
-        if (isnextlevel && GlobalInfo.levelnumber != 5)
+        // Winning already raised levelnumber, so replay steps back, except after level 5, whose
+        // win leaves it at 5.
+        if (isnextlevel && levelnumber != 5)
         {
             GlobalInfo.levelnumber--;
         }
