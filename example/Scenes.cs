@@ -139,6 +139,11 @@ public static class Scenes
 		tc.TankShellPrefab = Prefab("TankShell", "Shell");
 		tc.TankShellParPrefab = Prefab("TankShellFlash");
 
+		// Props near level 1's marker: a helicopter, a bullet hole facing the camera and a tree that falls.
+		Obj("Helicopter", at: V(30, 25, 60)).AddComponent<HelideadBehaviour>().helipar = Prefab("HeliCrash", stays: true);
+		Obj("Hole", at: V(-5, 2, 30)).AddComponent<HoleBehaviour>();
+		Obj("Tree", Obj("TreeRoot", at: V(-15, 0, 15)), tag: "mobiletree", at: V(0, 3, 0)).AddComponent<CapsuleCollider>().size = V(1, 6, 1);
+
 		flame = Prefab("EnemyFlash");
 		enemyShell = Prefab("EnemyShell");
 		wreck = Prefab("EnemyWreck", stays: true);
