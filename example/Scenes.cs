@@ -29,6 +29,7 @@ public static class Scenes
 		g.SetActive(active);
 		g.transform.parent = parent?.transform;
 		g.transform.localPosition = at;
+		g.transform.localRotation = Quaternion.identity;
 		return g;
 	}
 

@@ -211,6 +211,8 @@ public class UnitsTests : GameTest
 		Assert.True(TankFires());
 		Vector3 toPlayer = Obj("MyTank").transform.position - Obj("EnemyShell(Clone)").transform.position;
 		Assert.True(Vector3.Angle(Obj("EnemyShell(Clone)").transform.forward, toPlayer) < 3f);
+		Vector3 aim = EnemyTank.Turret.forward;
+		Assert.True(Vector3.Angle(new Vector3(aim.x, 0, aim.z), new Vector3(toPlayer.x, 0, toPlayer.z)) < 2f);
 
 		PlayerAt(75f);
 		Assert.False(TankFires());
