@@ -13,6 +13,24 @@ public class BattleTests : GameTest
 		Engine.Step(1f / 60f);
 	}
 
+	/// <summary>Wins the level: skips the briefing, kills every enemy and waits out the 5 seconds.</summary>
+	static void Win(int level)
+	{
+		Battle(level);
+		Send("GameManager", "Skip");
+		while (GameManager.childcount > 0)
+			KillShown();
+		Wait(5.1f);
+	}
+
+	static void AssertReplays(int level, string scene)
+	{
+		Send("GameManager", "Replay");
+		Engine.Step(0f);
+		Assert.Equal(level, GlobalInfo.levelnumber);
+		Assert.Equal(scene, Application.loadedLevelName);
+	}
+
 	static void WaitLong(int seconds)
 	{
 		for (int i = 0; i < seconds * 4; i++)
@@ -204,47 +222,28 @@ public class BattleTests : GameTest
 		Assert.True(Shown("missionCom"));
 		Assert.Equal("ad 3", LastAd);
 		Assert.Equal(3, PlayerPrefs.GetInt("TankFury"));
-		Send("GameManager", "Replay");
-		Engine.Step(0f);
-		Assert.Equal(1, GlobalInfo.levelnumber);
+		AssertReplays(1, "BattleField4");
 
-		Battle(4);
-		Send("GameManager", "Skip");
-		KillShown();
-		Wait(5.1f);
+		Win(4);
 		Assert.Equal(4, PlayerPrefs.GetInt("TankFury"));
 		Send("GameManager", "NextLevel");
 		Engine.Step(0f);
 		Assert.Equal(5, GlobalInfo.levelnumber);
 		Assert.Equal("BattleField4", Application.loadedLevelName);
 
-		Battle(4);
-		Send("GameManager", "Skip");
-		KillShown();
-		Wait(5.1f);
-		Send("GameManager", "Replay");
-		Engine.Step(0f);
-		Assert.Equal(4, GlobalInfo.levelnumber);
-		Assert.Equal("BattleField5", Application.loadedLevelName);
+		Win(4);
+		AssertReplays(4, "BattleField5");
 	}
 
 	[Fact]
 	public void WinningTheLastLevelShowsTheCampaignAndReplaysIt()
 	{
-		Battle(5);
-		Send("GameManager", "Skip");
-		while (GameManager.childcount > 0)
-			KillShown();
-		Wait(5.1f);
+		Win(5);
 		Assert.True(Shown("complete"));
 		Assert.False(Shown("missionCom"));
 		// The level stays at 5, and 4 saved opens all five levels in the menu.
 		Assert.Equal(4, PlayerPrefs.GetInt("TankFury"));
-		Send("GameManager", "Replay");
-		Engine.Step(0f);
-		Assert.Equal(5, GlobalInfo.levelnumber);
-		Press(KeyCode.Escape);
-		Assert.Equal("BattleField4", Application.loadedLevelName);
+		AssertReplays(5, "BattleField4");
 	}
 
 	[Fact]
@@ -264,10 +263,7 @@ public class BattleTests : GameTest
 		Assert.True(Shown("missionFail"));
 		Assert.Equal("ad 3", LastAd);
 		Assert.Single(Engine.objects, g => g.name == "MyTankWreck(Clone)");
-		Send("GameManager", "Replay");
-		Engine.Step(0f);
-		Assert.Equal(2, GlobalInfo.levelnumber);
-		Assert.Equal("BattleField4", Application.loadedLevelName);
+		AssertReplays(2, "BattleField4");
 	}
 
 	[Fact]

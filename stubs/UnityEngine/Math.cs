@@ -153,7 +153,6 @@ namespace UnityEngine
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public static Color red => new Color(1, 0, 0);
-		public static Color white => new Color(1, 1, 1);
 	}
 
 	public struct Rect
