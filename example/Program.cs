@@ -175,7 +175,7 @@ public static class Program
 			foreach (Component c in t.gameObject.components)
 			{
 				string key = same.Key + " " + c.GetType().Name;
-				if (c is Behaviour b && !(c is MonoBehaviour) || c is SmoothFollow || c is RadarSystem || c is AutoDestruct)
+				if (c is Behaviour && !(c is MonoBehaviour) || c is SmoothFollow || c is RadarSystem || c is AutoDestruct)
 					s[key] = ((Behaviour)c).enabled ? "on" : "off";
 				switch (c)
 				{
