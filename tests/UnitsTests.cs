@@ -11,6 +11,15 @@ public class UnitsTests : GameTest
 	static MoveAiTank EnemyTank => Obj("Tank1_1").GetComponent<MoveAiTank>();
 	static Rect Crosshair => GUI.draws.Single().rect;
 
+	static void DestroyAll(string name)
+	{
+		foreach (GameObject g in Engine.objects.Where(g => g.name == name).ToList())
+			Object.Destroy(g);
+	}
+
+	static Transform HealthBar(GameObject owner) =>
+		Engine.objects.Find(g => g.name == "health" && g.transform.parent == owner.transform).transform;
+
 	/// <summary>Whether the enemy tank fires within 8 seconds, standing still.</summary>
 	static bool TankFires()
 	{
@@ -26,8 +35,7 @@ public class UnitsTests : GameTest
 	static void PlayerAt(float distance)
 	{
 		Obj("MyTank").transform.position = EnemyTank.transform.position + new Vector3(10, 0, -distance);
-		foreach (GameObject g in Engine.objects.Where(g => g.name == "EnemyFlash(Clone)").ToList())
-			Object.Destroy(g);
+		DestroyAll("EnemyFlash(Clone)");
 	}
 
 	static void Started(int level = 1)
@@ -231,7 +239,7 @@ public class UnitsTests : GameTest
 	public void AnEnemyTankIsKilledOnceAndLeavesAWreck()
 	{
 		Started();
-		Transform bar = Engine.objects.Find(g => g.name == "health" && g.transform.parent == EnemyTank.transform).transform;
+		Transform bar = HealthBar(Obj("Tank1_1"));
 		Send("Tank1_1", "HealthFunc", 60f);
 		Engine.Step(Frame);
 		Assert.True(EnemyTank.smoke[0].activeSelf && EnemyTank.smoke[1].activeSelf);
@@ -276,8 +284,7 @@ public class UnitsTests : GameTest
 
 		GlobalInfo.isTankStop = true;
 		Wait(3f);
-		foreach (GameObject g in Engine.objects.Where(g => g.name == "Bullet(Clone)").ToList())
-			Object.Destroy(g);
+		DestroyAll("Bullet(Clone)");
 		Wait(2.1f);
 		Assert.True(Soldier("Soldier1_2").GetBool("IsCrouch"));
 		Assert.False(Soldier("Soldier1_2").GetBool("IsForward"));
@@ -311,7 +318,7 @@ public class UnitsTests : GameTest
 
 		Send("Soldier3_5", "HealthFunc", 60f);
 		Engine.Step(Frame);
-		Transform bar = Engine.objects.Find(g => g.name == "health" && g.transform.parent == Obj("Soldier3_5").transform).transform;
+		Transform bar = HealthBar(Obj("Soldier3_5"));
 		Assert.Equal(2f, bar.localScale.x, 3);
 		Assert.Equal(Color.red, bar.GetComponent<Renderer>().material.color);
 		Assert.True(Vector3.Angle(bar.forward, Obj("MyTank").transform.position - bar.position) < 1f);
