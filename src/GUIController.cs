@@ -36,8 +36,8 @@ public class GUIController : MonoBehaviour {
 	void Update () {
 		// Runs every frame. Unlocks levels 0 through the saved "TankFury" value, which reads as 0
 		// when unset, so one level is always open. For example, a saved value of 2 hides lockImage
-		// 0 to 2.
-		for (int i = 0; i < PlayerPrefs.GetInt ("TankFury")+1; i++) {
+		// 0 to 2, and 5, all cleared, hides all five.
+		for (int i = 0; i < Mathf.Min (PlayerPrefs.GetInt ("TankFury")+1, lockImage.Length); i++) {
 			lockImage [i].SetActive (false);
 		}
 
@@ -111,14 +111,15 @@ public class GUIController : MonoBehaviour {
 	
 	public void ClickLevel(UIButton uibutton){
 		// The button's name must be an integer string, or ToInt32 throws.
-		GlobalScripts.GlobalInfo.levelnumber = System.Convert.ToInt32(uibutton.name);
+		int level = System.Convert.ToInt32(uibutton.name);
 
 		// Level n opens only when n is at most the saved value plus one. A saved value of 2 allows
-		// level 3 but not level 4.
-		if (PlayerPrefs.GetInt ("TankFury") + 1 >= GlobalScripts.GlobalInfo.levelnumber) {
+		// level 3 but not level 4; a locked level changes nothing.
+		if (PlayerPrefs.GetInt ("TankFury") + 1 >= level) {
+			GlobalScripts.GlobalInfo.levelnumber = level;
 			Application.LoadLevel ("Loading");
+			ConsoliAds.Instance.hideAdmobBanner ();
 		}
-		ConsoliAds.Instance.hideAdmobBanner ();
 	}
 
 	public void ClickMore () {

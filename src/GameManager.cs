@@ -285,9 +285,9 @@ public class GameManager : MonoBehaviour
 
                     // Progress is stored under "TankFury" only when it rises; the stored value is
                     // the level just cleared.
-                    if (GlobalInfo.levelnumber > PlayerPrefs.GetInt("TankFury"))
+                    if (levelnumber > PlayerPrefs.GetInt("TankFury"))
                     {
-                        PlayerPrefs.SetInt("TankFury", GlobalInfo.levelnumber - 1);
+                        PlayerPrefs.SetInt("TankFury", levelnumber);
                     }
                     // isnextlevel tells Replay to step back to the level just played.
                     isnextlevel = true;

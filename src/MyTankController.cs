@@ -178,8 +178,9 @@ public class MyTankController : MonoBehaviour
                     gun_H.Rotate(Vector3.up, gunSurgeDir.x * Time.deltaTime);
                     gun_V.Rotate(Vector3.right, gunSurgeDir.y * Time.deltaTime * 0.2f);
                     gunFireTime += Time.deltaTime;
-                    // While firing, gunOffset grows only on frames where the 0.1 s timer rolls
-                    // over and is capped at 0.02. OnGUI uses it to spread the sight marks.
+                    // While firing, gunOffset grows on frames where the 0.1 s timer rolls over,
+                    // up to 0.02, and shrinks only once firing stops. OnGUI uses it to spread the
+                    // sight marks.
                     if (gunFireTime > 0.1f)
                     {
                         gunFireTime = 0;
@@ -195,14 +196,6 @@ public class MyTankController : MonoBehaviour
                     else
                     {
                         gun.localRotation = Quaternion.identity;
-                        if (gunOffset > 0)
-                        {
-                            gunOffset -= Time.deltaTime * 0.2f;
-                        }
-                        else
-                        {
-                            gunOffset = 0;
-                        }
                     }
                     // Toggles the gun between rest and a 2 degree tilt. The branch above resets it
                     // on most frames, so those frames show the tilt and the rollover frame shows

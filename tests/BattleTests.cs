@@ -241,8 +241,8 @@ public class BattleTests : GameTest
 		Win(5);
 		Assert.True(Shown("complete"));
 		Assert.False(Shown("missionCom"));
-		// The level stays at 5, and 4 saved opens all five levels in the menu.
-		Assert.Equal(4, PlayerPrefs.GetInt("TankFury"));
+		// The level stays at 5, and 5 is saved as cleared.
+		Assert.Equal(5, PlayerPrefs.GetInt("TankFury"));
 		AssertReplays(5, "BattleField4");
 	}
 

@@ -140,6 +140,7 @@ namespace UnityEngine
 		public static float Cos(float f) => (float)Math.Cos(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
+		public static int Min(int a, int b) => Math.Min(a, b);
 	}
 
 	public static class Random
