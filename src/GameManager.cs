@@ -323,8 +323,8 @@ public class GameManager : MonoBehaviour
 			// frame after death.
 			if(istankdes)
 			{
-			GameObject temp1 = Instantiate(mytankdestroypar,mytank.transform.position, mytank.transform.rotation) as GameObject;
-			GameObject temp2 = Instantiate(mytankdestroy,mytank.transform.position, mytank.transform.rotation) as GameObject;
+			Instantiate(mytankdestroypar,mytank.transform.position, mytank.transform.rotation);
+			Instantiate(mytankdestroy,mytank.transform.position, mytank.transform.rotation);
 			istankdes = false;
 			}
 			

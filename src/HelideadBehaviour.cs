@@ -20,7 +20,7 @@ public class HelideadBehaviour : MonoBehaviour
 	/// </summary>
 	void OnCollisionEnter(Collision col)
 	{
-		GameObject temp = Instantiate(helipar, transform.position, Quaternion.identity) as GameObject;
+		Instantiate(helipar, transform.position, Quaternion.identity);
 		Destroy(gameObject);
 	}
 }

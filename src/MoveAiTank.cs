@@ -174,7 +174,7 @@ public class MoveAiTank : MonoBehaviour
 				if (shotTime > UnityEngine.Random.Range(3.0f, 7.0f))
 				{
 					shotTime = 0.0f;
-					GameObject temp1 = Instantiate(AiTankShootFlame, carronSP.position, carronSP.rotation) as GameObject;
+					Instantiate(AiTankShootFlame, carronSP.position, carronSP.rotation);
 					GameObject temp2 = Instantiate(AiTankShell, carronSP.position, carronSP.rotation) as GameObject;
 					temp2.transform.LookAt(mytank.transform.position + offset);
 					
@@ -241,7 +241,7 @@ public class MoveAiTank : MonoBehaviour
 		{
 			// At zero health the tank hides and leaves a wreck raised 1 unit.
 			gameObject.SetActive(false);
-			GameObject temp = Instantiate(destroyTank, transform.position + new Vector3(0, 1f, 0), transform.rotation) as GameObject;
+			Instantiate(destroyTank, transform.position + new Vector3(0, 1f, 0), transform.rotation);
 		}
 
 	}

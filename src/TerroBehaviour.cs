@@ -64,7 +64,7 @@ public class TerroBehaviour : MonoBehaviour {
                 if (shotTimeCounter >= shotTime)
                 {
                     //发射炮弹
-                    GameObject bulletInstance = Instantiate(bullet, cannonSP.position, cannonSP.rotation) as GameObject;
+                    Instantiate(bullet, cannonSP.position, cannonSP.rotation);
                     //重置时间累积量
                     shotTimeCounter = 0;
                 }
@@ -82,7 +82,7 @@ public class TerroBehaviour : MonoBehaviour {
                 if (shotTimeCounter >= shotTime)
                 {
                     //发射炮弹
-                    GameObject bulletInstance = Instantiate(bullet, cannonSP.position, cannonSP.rotation) as GameObject;
+                    Instantiate(bullet, cannonSP.position, cannonSP.rotation);
                     //重置时间累积量
                     shotTimeCounter = 0;
                 }
@@ -136,7 +136,7 @@ public class TerroBehaviour : MonoBehaviour {
         {
             if (GermanSoldierHealth != 0)
             {
-                GameObject Shellpar = Instantiate(Deathpar, transform.position, Quaternion.identity) as GameObject;
+                Instantiate(Deathpar, transform.position, Quaternion.identity);
                 GermanSoldierHealth = 0;
                 //动画死亡播放同时进行场景销毁检验
                 GameManager.childcount--;
@@ -148,7 +148,7 @@ public class TerroBehaviour : MonoBehaviour {
         {
             if (GermanSoldierHealth != 0)
             {
-                GameObject Shotpar = Instantiate(armycarshellpar, transform.position + new Vector3(0, 1, 0), Quaternion.identity) as GameObject;
+                Instantiate(armycarshellpar, transform.position + new Vector3(0, 1, 0), Quaternion.identity);
                 GermanSoldierHealth = 0;
                 //动画死亡播放同时进行场景销毁检验
                 GameManager.childcount--;

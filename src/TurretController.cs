@@ -26,8 +26,8 @@ public class TurretController : MonoBehaviour {
             // The flag is cleared before spawning, so each request fires one shell.
             GlobalScripts.GlobalInfo.istankshell = false;
             //实例化预设物体
-            GameObject tankshell = Instantiate(TankShellPrefab, shellpos.transform.position, shellpos.transform.rotation)as GameObject;
-            GameObject tankshellpar = Instantiate(TankShellParPrefab, shellpos.transform.position, shellpos.transform.rotation) as GameObject;
+            Instantiate(TankShellPrefab, shellpos.transform.position, shellpos.transform.rotation);
+            Instantiate(TankShellParPrefab, shellpos.transform.position, shellpos.transform.rotation);
             // Recoil is pushed opposite forceposition.forward for a single frame. Applying it
             // off-centre also tips the tank.
             mytank.GetComponent<Rigidbody>().AddForceAtPosition(-forceposition.forward * 200000, forceposition.position);
