@@ -51,9 +51,6 @@ public class TerroBehaviour : MonoBehaviour {
             {
                 animator.SetBool("IsCrouch", false);
                 animator.SetBool("IsForward", true);
-                //获取指定对象坐标及本身对象坐标
-                Vector3 adjustVelocity = new Vector3(MainPlayer.position.x, transform.position.y, MainPlayer.position.z);
-
                 //shotTimeCounter延时计时，为了方便动画制作而设置以及等待子弹发射间隔
                 //Time.deltaTime为当前帧耗时，每帧执行该命令把耗时来累计
                 shotTimeCounter += Time.deltaTime;
@@ -73,8 +70,6 @@ public class TerroBehaviour : MonoBehaviour {
             {
                 animator.SetBool("IsForward", false);
                 animator.SetBool("IsCrouch", true);
-                Vector3 adjustVelocity = new Vector3(MainPlayer.position.x, transform.position.y, MainPlayer.position.z);
-
                 //shotTimeCounter延时计时，为了方便动画制作而设置以及等待子弹发射间隔
                 //Time.deltaTime为当前帧耗时，每帧执行该命令把耗时来累计
                 shotTimeCounter += Time.deltaTime;
