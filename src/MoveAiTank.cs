@@ -1,7 +1,5 @@
-using System;
 using GlobalScripts;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 public class MoveAiTank : MonoBehaviour
 {
