@@ -394,7 +394,7 @@ public class GameManager : MonoBehaviour
 		// Under 10 seconds the timer label turns red.
 		if(secTime <= 10f)
 		{
-			timelabel.gradientTop = new Color(1f, 0f, 0f);
+			timelabel.gradientTop = Color.red;
 		}
 		// Running out of time ends the battle, which the isEnd branch above then fails.
 		if(secTime <= 0f)

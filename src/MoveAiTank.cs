@@ -136,25 +136,25 @@ public class MoveAiTank : MonoBehaviour
 				// The aim angle is clamped to 80 to 100 degrees from the turret's up axis, about
 				// 10 degrees up or down from level.
 				a=Mathf.Clamp(a,80,100);
-				b = (a-b)*Mathf.PI/180;
+				b = (a-b)*Mathf.Deg2Rad;
 				float c =0.5f* Time.deltaTime;
 				// Barrel pitch is capped at 0.5 radians per second.
 				if(Mathf.Abs(b)>c)
 				{b=Mathf.Sign(b)*c;}
-				Carron.RotateAroundLocal(new Vector3(1,0,0),b);
+				Carron.RotateAroundLocal(Vector3.right,b);
 
 				//HORIZEN
 				temp=realAimPos-gyroBase.position;
 				a=Vector3.Angle(Turret.up,temp);
 				// Moving gyro onto the target's height along Turret.up leaves only the heading for
 				// the turret to turn.
-				a=temp.magnitude*Mathf.Cos(a*Mathf.PI/180);
+				a=temp.magnitude*Mathf.Cos(a*Mathf.Deg2Rad);
 				temp=Turret.up*a;
 				gyro.position = gyroBase.position + temp;
 				gyro.LookAt(realAimPos, Turret.up);
 
 				a=Vector3.Angle(Turret.forward,gyro.forward);
-				a=a*Mathf.PI/180;
+				a=a*Mathf.Deg2Rad;
 				b = 0.3f* Time.deltaTime;
 				// Turret turning is capped at 0.3 radians per second; Turret.right picks the side.
 				if(a>b)
@@ -164,7 +164,7 @@ public class MoveAiTank : MonoBehaviour
 				{
 					if(b>90)
 					{a=-a;}
-					Turret.RotateAroundLocal(new Vector3(0,1,0),a);
+					Turret.RotateAroundLocal(Vector3.up,a);
 				}
 
 				// A new random limit is drawn each frame, so the gap between shots is not uniform
@@ -239,7 +239,7 @@ public class MoveAiTank : MonoBehaviour
 		{
 			// At zero health the tank hides and leaves a wreck raised 1 unit.
 			gameObject.SetActive(false);
-			Instantiate(destroyTank, transform.position + new Vector3(0, 1f, 0), transform.rotation);
+			Instantiate(destroyTank, transform.position + Vector3.up, transform.rotation);
 		}
 
 	}

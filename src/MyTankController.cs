@@ -279,7 +279,7 @@ public class MyTankController : MonoBehaviour
             // Keeps the barrel within 20 degrees of the plane normal to the turret's up axis. The
             // difference is converted to radians because RotateAroundLocal takes radians.
             v = Mathf.Clamp(v, 70, 110);
-            ERAngle = (v - ERAngle) * Mathf.PI / 180;
+            ERAngle = (v - ERAngle) * Mathf.Deg2Rad;
             //旋转
             float vDis = 0.6f * Time.deltaTime;
             // Limits barrel pitch speed to 0.6 rad per second.
@@ -287,7 +287,7 @@ public class MyTankController : MonoBehaviour
             {
                 ERAngle = Mathf.Sign(ERAngle) * vDis;
             }
-            Carron.RotateAroundLocal(new Vector3(1, 0, 0), ERAngle);
+            Carron.RotateAroundLocal(Vector3.right, ERAngle);
             
         
             //陀螺仪瞄准要始终跟随相机中心瞄准的位置旋转
@@ -297,7 +297,7 @@ public class MyTankController : MonoBehaviour
             v2 = Vector3.Angle(Turret.up, targetAtPos2);
             // This is the target's distance along Turret.up. The gyro is moved to that height, so
             // LookAt below gives a direction level with the turret plane.
-            v2 = targetAtPos2.magnitude * Mathf.Cos(v2 * Mathf.PI / 180);
+            v2 = targetAtPos2.magnitude * Mathf.Cos(v2 * Mathf.Deg2Rad);
             targetAtPos2 = Turret.up * v2;
 
             gyro.position = gyroBase.position + targetAtPos2;
@@ -305,7 +305,7 @@ public class MyTankController : MonoBehaviour
 
             //左右旋转速度
             float hi = Vector3.Angle(Turret.forward, gyro.forward);
-            hi = hi * Mathf.PI / 180;
+            hi = hi * Mathf.Deg2Rad;
             // Limits turret yaw speed to 0.8 rad per second.
             float hDis = 0.8f * Time.deltaTime;
             if (hi > hDis)
@@ -324,7 +324,7 @@ public class MyTankController : MonoBehaviour
                     hi = -hi;
                 }
 
-                Turret.RotateAroundLocal(new Vector3(0, 1, 0), hi);
+                Turret.RotateAroundLocal(Vector3.up, hi);
             }
 
            

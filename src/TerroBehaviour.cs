@@ -143,7 +143,7 @@ public class TerroBehaviour : MonoBehaviour {
         {
             if (GermanSoldierHealth != 0)
             {
-                Instantiate(armycarshellpar, transform.position + new Vector3(0, 1, 0), Quaternion.identity);
+                Instantiate(armycarshellpar, transform.position + Vector3.up, Quaternion.identity);
                 GermanSoldierHealth = 0;
                 //动画死亡播放同时进行场景销毁检验
                 GameManager.childcount--;

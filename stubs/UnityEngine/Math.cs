@@ -135,6 +135,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
+		public const float Deg2Rad = PI / 180f;
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Cos(float f) => (float)Math.Cos(f);
