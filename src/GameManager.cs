@@ -404,22 +404,22 @@ public class GameManager : MonoBehaviour
 		}
 		// Mathf.FloorToInt drops fractions, e.g. 125.7 seconds shows as "02:05".
 		int allTime = Mathf.FloorToInt(secTime); 
-		int sec = allTime / 60;
+		int min = allTime / 60;
 		allTime %= 60;
 		
-		if(sec < 10)
+		if(min < 10)
 		{
 			if(allTime >= 10)
-				timelabel.text = "0" + sec.ToString() + ":" + allTime.ToString();
+				timelabel.text = "0" + min.ToString() + ":" + allTime.ToString();
 			else
-				timelabel.text = "0" + sec.ToString() + ":0" + allTime.ToString();
+				timelabel.text = "0" + min.ToString() + ":0" + allTime.ToString();
 		}
 		else
 		{
 			if(allTime >= 10)
-				timelabel.text = sec.ToString() + ":" + allTime.ToString();
+				timelabel.text = min.ToString() + ":" + allTime.ToString();
 			else
-				timelabel.text = sec.ToString() + ":0" + allTime.ToString();
+				timelabel.text = min.ToString() + ":0" + allTime.ToString();
 		}
 	}
 	
