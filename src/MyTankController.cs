@@ -118,11 +118,11 @@ public class MyTankController : MonoBehaviour
                 Camera.main.transform.rotation = camerapos.rotation;
 
                 //炮台左右距离
-                float offsetx;
+                float h_Offset;
                 //炮台上下距离
-                float offsety;
-                offsetx = mycontroller.GetAxis("Mouse X") * 20 * Time.deltaTime;
-                offsety = mycontroller.GetAxis("Mouse Y") * 20 * Time.deltaTime;
+                float v_Offset;
+                h_Offset = mycontroller.GetAxis("Mouse X") * 20 * Time.deltaTime;
+                v_Offset = mycontroller.GetAxis("Mouse Y") * 20 * Time.deltaTime;
                 //修改炮塔旋转
                 //左右旋转限制
                 float h_Angle;
@@ -135,16 +135,16 @@ public class MyTankController : MonoBehaviour
                     h_Angle = -h_Angle;
                 }
                 // Trims this frame's step so the yaw ends inside -90..90. Example: h_Angle 85 and
-                // offsetx 10 give 95, so offsetx becomes 5 and the yaw stops at 90.
-                if (h_Angle + offsetx < -90)
+                // h_Offset 10 give 95, so h_Offset becomes 5 and the yaw stops at 90.
+                if (h_Angle + h_Offset < -90)
                 {
-                    offsetx += -90 - (h_Angle + offsetx);
+                    h_Offset += -90 - (h_Angle + h_Offset);
                 }
-                if (h_Angle + offsetx > 90)
+                if (h_Angle + h_Offset > 90)
                 {
-                    offsetx += 90 - (h_Angle + offsetx);
+                    h_Offset += 90 - (h_Angle + h_Offset);
                 }
-                gun_H.Rotate(Vector3.up, offsetx);
+                gun_H.Rotate(Vector3.up, h_Offset);
 
                 //上下旋转限制
                 float v_Angle;
@@ -154,16 +154,16 @@ public class MyTankController : MonoBehaviour
                     v_Angle = -v_Angle;
                 }
                 // Same trimming for pitch, but the range is -10..30 degrees. The rotation below
-                // uses -offsety, so positive stick input raises the gun.
-                if (v_Angle + offsety < -10)
+                // uses -v_Offset, so positive stick input raises the gun.
+                if (v_Angle + v_Offset < -10)
                 {
-                    offsety += -10 - (v_Angle + offsety);
+                    v_Offset += -10 - (v_Angle + v_Offset);
                 }
-                if (v_Angle + offsety > 30)
+                if (v_Angle + v_Offset > 30)
                 {
-                    offsety += 30 - (v_Angle + offsety);
+                    v_Offset += 30 - (v_Angle + v_Offset);
                 }
-                gun_V.Rotate(Vector3.right, -offsety);
+                gun_V.Rotate(Vector3.right, -v_Offset);
                 //镜头抖晃效果
                 if (GlobalScripts.GlobalInfo.isgunshell)
                 {
@@ -340,8 +340,7 @@ public class MyTankController : MonoBehaviour
         if (mycontroller.GetAxis("Vertical") > 0)
         {
 
-            // This is the field offsetx, not the local declared in the close-up branch. Decreasing
-            // it scrolls the track texture forward.
+            // Decreasing offsetx scrolls the track texture forward.
             offsetx -= 0.02f;
             
             crawlerMat.mainTextureOffset = new Vector2(offsetx, 0);
