@@ -113,10 +113,10 @@ public class MoveAiTank : MonoBehaviour
 
 			
 			if(Isaitankway)
-				foreach(Transform temp in wheels)
+				foreach(Transform wheel in wheels)
 				{
 				 	// The wheel meshes only spin for show.
-				 	temp.Rotate(250.0f * Time.deltaTime, 0, 0);
+				 	wheel.Rotate(250.0f * Time.deltaTime, 0, 0);
 				}
 			
 			// A tank that finished its route and is out of range does nothing this frame.
